@@ -204,11 +204,10 @@ namespace Barcodes.DataMatrix
 					// fires only when the two reads differ, after DataToEncodeChanged.
 					PreferredFormats oldMatrixFormat = renderer.jx;
 
-					// The change event fires before the new value is stored, so handlers reading
-					// DataToEncode still see the old text.
-					OnDataToEncodeChanged();
-
+					// The change event fires after the new value is stored, so handlers reading
+					// DataToEncode see the new text.
 					renderer.ji = value;
+					OnDataToEncodeChanged();
 					Invalidate();
 
 					if (oldMatrixFormat != renderer.jx)
@@ -229,13 +228,11 @@ namespace Barcodes.DataMatrix
 			{
 				if (renderer.jh != value)
 				{
-					// Same pattern as DataToEncode: the change event fires before the store, and
+					// Same pattern as DataToEncode: the change event fires after the store, and
 					// the format is compared afterwards.
 					PreferredFormats oldMatrixFormat = renderer.jx;
-					OnPreferredFormatChanged();
-
-
 					renderer.jh = value;
+					OnPreferredFormatChanged();
 					Invalidate();
 
 					if (oldMatrixFormat != renderer.jx)
@@ -259,10 +256,8 @@ namespace Barcodes.DataMatrix
 				if (renderer.jj != value)
 				{
 					PreferredFormats oldMatrixFormat = renderer.jx;
-					OnEncodingModeChanged();
-
-
 					renderer.jj = value;
+					OnEncodingModeChanged();
 					Invalidate();
 
 					if (oldMatrixFormat != renderer.jx)
@@ -286,9 +281,8 @@ namespace Barcodes.DataMatrix
 				{
 					// Orientation does not take part in the format comparison, so it never raises
 					// MatrixFormatChanged.
-					OnOrientationChanged();
-
 					renderer.jk = value;
+					OnOrientationChanged();
 					Invalidate();
 				}
 			}
@@ -304,9 +298,8 @@ namespace Barcodes.DataMatrix
 			{
 				if (renderer.jl != value)
 				{
-					OnTransparentChanged();
-
 					renderer.jl = value;
+					OnTransparentChanged();
 					Invalidate();
 				}
 			}
@@ -322,9 +315,8 @@ namespace Barcodes.DataMatrix
 			{
 				if (renderer.jm != value)
 				{
-					OnQuietZoneChanged();
-
 					renderer.jm = value;
+					OnQuietZoneChanged();
 					Invalidate();
 				}
 			}
@@ -340,9 +332,8 @@ namespace Barcodes.DataMatrix
 			{
 				if (renderer.jn != value)
 				{
-					OnAlignHChanged();
-
 					renderer.jn = value;
+					OnAlignHChanged();
 					Invalidate();
 				}
 			}
@@ -358,9 +349,8 @@ namespace Barcodes.DataMatrix
 			{
 				if (renderer.jo != value)
 				{
-					OnAlignVChanged();
-
 					renderer.jo = value;
+					OnAlignVChanged();
 					Invalidate();
 				}
 			}
@@ -379,9 +369,8 @@ namespace Barcodes.DataMatrix
 					// All structured append settings compare the format read before and after the
 					// store, so any of them may raise MatrixFormatChanged.
 					PreferredFormats oldMatrixFormat = renderer.jx;
-					OnStructuredAppendChanged();
-
 					renderer.jp = value;
+					OnStructuredAppendChanged();
 
 					Invalidate();
 
@@ -404,9 +393,8 @@ namespace Barcodes.DataMatrix
 				if (renderer.jq != value)
 				{
 					PreferredFormats oldMatrixFormat = renderer.jx;
-					OnStructuredAppendPosChanged();
-
 					renderer.jq = value;
+					OnStructuredAppendPosChanged();
 					Invalidate();
 
 					if (oldMatrixFormat != renderer.jx)
@@ -428,9 +416,8 @@ namespace Barcodes.DataMatrix
 				if (renderer.jr != value)
 				{
 					PreferredFormats oldMatrixFormat = renderer.jx;
-					OnStructuredAppendTotalChanged();
-
 					renderer.jr = value;
+					OnStructuredAppendTotalChanged();
 					Invalidate();
 
 					if (oldMatrixFormat != renderer.jx)
@@ -452,9 +439,8 @@ namespace Barcodes.DataMatrix
 				if (renderer.js != value)
 				{
 					PreferredFormats oldMatrixFormat = renderer.jx;
-					OnStructuredAppendIDChanged();
-
 					renderer.js = value;
+					OnStructuredAppendIDChanged();
 					Invalidate();
 
 					if (oldMatrixFormat != renderer.jx)
@@ -476,9 +462,8 @@ namespace Barcodes.DataMatrix
 				if (renderer.jt != value)
 				{
 					// The quiet zone size does not take part in the format comparison.
-					OnQuietZoneSizeChanged();
-
 					renderer.jt = value;
+					OnQuietZoneSizeChanged();
 					Invalidate();
 				}
 			}
@@ -557,9 +542,8 @@ namespace Barcodes.DataMatrix
 				// invalidates so that changes made while frozen are drawn.
 				if (renderer.ka != value)
 				{
-					OnFreezeEncodeChanged();
-
 					renderer.ka = value;
+					OnFreezeEncodeChanged();
 					if (false == value)
 					{
 						Invalidate();
@@ -579,8 +563,8 @@ namespace Barcodes.DataMatrix
 				// Quality is stored without Invalidate, so the on-screen symbol is not redrawn.
 				if (renderer.ju != value)
 				{
-					OnJPEGQualityChanged();
 					renderer.ju = value;
+					OnJPEGQualityChanged();
 				}
 			}
 		}

@@ -145,6 +145,90 @@ namespace Barcodes.Engine
 			128,64,32,16,8,4,2,1
 		};
 
+		bool Turned
+		{
+			get { return orientation == Orientations.Degrees90 || orientation == Orientations.Degrees270; }
+		}
+
+		// Rows and columns of the turned symbol
+		public int Rows
+		{
+			get { return Turned ? columns : rows; }
+		}
+
+		public int Columns
+		{
+			get { return Turned ? rows : columns; }
+		}
+
+		public DrawMatrixRow this[int row]
+		{
+			get { return new DrawMatrixRow(row, this); }
+		}
+
+		// Lays out the whole symbol: each data region framed by its finder pattern (solid left
+		// column and bottom row, alternating top row and right column), filled from the placement.
+		public void Fill(SymbolInfo info, PlacementMap placement, byte[] symbolCodewords, Orientations turn)
+		{
+			orientation = turn;
+			rows = info.RowCount;
+			columns = info.ColumnCount;
+			matrixBits = new byte[(rows * columns + 7) / 8];
+			int regionHeight = info.RegionRows + 2, regionWidth = info.RegionColumns + 2;
+			for (int r = 0; r < rows; r++)
+			{
+				for (int c = 0; c < columns; c++)
+				{
+					int inRow = r % regionHeight, inColumn = c % regionWidth;
+					bool dark;
+					if (inColumn == 0 || inRow == regionHeight - 1)
+					{
+						dark = true;
+					}
+					else if (inRow == 0)
+					{
+						dark = inColumn % 2 == 0;
+					}
+					else if (inColumn == regionWidth - 1)
+					{
+						dark = inRow % 2 == 1;
+					}
+					else
+					{
+						int cell = placement[r / regionHeight * info.RegionRows + inRow - 1][c / regionWidth * info.RegionColumns + inColumn - 1];
+						dark = cell < 10 ? cell == 1 : (symbolCodewords[cell / 10 - 1] & BitMasks[cell % 10 - 1]) != 0;
+					}
+					if (dark)
+					{
+						matrixBits[(r * columns + c) / 8] |= BitMasks[(r * columns + c) % 8];
+					}
+				}
+			}
+		}
+
+		// The module at (row, col) of the symbol turned clockwise by its orientation
+		bool Module(int row, int col)
+		{
+			int r = row, c = col;
+			switch (orientation)
+			{
+				case Orientations.Degrees90:
+					r = rows - 1 - col;
+					c = row;
+					break;
+				case Orientations.Degrees180:
+					r = rows - 1 - row;
+					c = columns - 1 - col;
+					break;
+				case Orientations.Degrees270:
+					r = col;
+					c = columns - 1 - row;
+					break;
+			}
+			int index = r * columns + c;
+			return (matrixBits[index / 8] & BitMasks[index % 8]) != 0;
+		}
+
 		internal class DrawMatrixRow
 		{
 
@@ -155,6 +239,11 @@ namespace Barcodes.Engine
 			{
 				this.rowIndex = rowIdx;
 				this.drawMatrix = pDrawMatrix;
+			}
+
+			public bool this[int col]
+			{
+				get { return drawMatrix.Module(rowIndex, col); }
 			}
 		}
 

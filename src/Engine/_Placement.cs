@@ -29,6 +29,12 @@ namespace Barcodes.Engine
 				this.rowIndex = ridx;
 				this.placement = pPlacement;
 			}
+
+			public int this[int col]
+			{
+				get { return placement.Cells[rowIndex * placement.Columns + col]; }
+				set { placement.Cells[rowIndex * placement.Columns + col] = value; }
+			}
 		}
 	}
 
