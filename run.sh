@@ -18,11 +18,13 @@ test)
 	dotnet build tests -c Release -nologo -v q
 	packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 	log=$(mktemp)
+	status=0
 	xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-		tests/bin/Release/net48/Barcodes.DataMatrixCF.Tests.dll | tee "$log"
+		tests/bin/Release/net48/Barcodes.DataMatrixCF.Tests.dll | tee "$log" || status=$?
 	# The plain closing line: passed and failed
 	sed -n 's/.*Total: \([0-9]*\), Errors: \([0-9]*\), Failed: \([0-9]*\), Skipped: \([0-9]*\).*/\1 \2 \3 \4/p' "$log" |
 		{ read -r total errors failed skipped; echo "tests: $((total - errors - failed - skipped)) passed, $((errors + failed)) failed, $skipped skipped"; }
+	exit "$status"
 	;;
 example)
 	shift

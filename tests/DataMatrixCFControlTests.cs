@@ -153,7 +153,10 @@ public class DataMatrixCFControlTests
 			{
 				DataMatrixCFControl control = Matrix("123456", EncodingModes.eASCII, format);
 				Assert.Equal(format, control.MatrixFormat);
-				Assert.Equal("123456", Read(control).Text);
+				Result result = Read(control);
+				Assert.Equal("123456", result.Text);
+				// Every module in its place: nothing for the error correction to mend
+				Assert.Equal(0, result.ResultMetadata[ResultMetadataType.ERRORS_CORRECTED]);
 			}
 		}
 		// The first pad is 129, the next ones 253-state randomised by their position
@@ -233,6 +236,8 @@ public class DataMatrixCFControlTests
 		control.StructuredAppendTotal = 3;
 		foreach (int position in new[] { 1, 3 })
 		{
+			// The header counts in the BASE256 randomisation positions
+			control.EncodingMode = position == 1 ? EncodingModes.eAuto : EncodingModes.eBASE256;
 			control.StructuredAppendPos = position;
 			control.StructuredAppendID = 300;
 			Result result = Read(control);
