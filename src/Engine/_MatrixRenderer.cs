@@ -516,7 +516,6 @@ namespace Barcodes.Engine
 				x += (area.Width - module * modules.Width) * (int)alignH / 2;
 				y += (area.Height - module * modules.Height) * (int)alignV / 2;
 			}
-			drawArea = Rectangle.Round(new RectangleF(x, y, moduleWidth * modules.Width, moduleHeight * modules.Height));
 			if (!transparent)
 			{
 				g.FillRectangle(backBrush, x, y, moduleWidth * modules.Width, moduleHeight * modules.Height);
@@ -524,9 +523,10 @@ namespace Barcodes.Engine
 			int quiet = (modules.Width - drawMatrix.Columns) / 2;
 			for (int r = 0; r < drawMatrix.Rows; r++)
 			{
+				DrawMatrix.DrawMatrixRow row = drawMatrix[r];
 				for (int c = 0; c < drawMatrix.Columns; c++)
 				{
-					if (drawMatrix[r][c])
+					if (row[c])
 					{
 						g.FillRectangle(foreBrush, x + (c + quiet) * moduleWidth, y + (r + quiet) * moduleHeight, moduleWidth, moduleHeight);
 					}
