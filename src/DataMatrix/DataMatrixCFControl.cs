@@ -167,7 +167,7 @@ namespace Barcodes.DataMatrix
 		{
 			// Sets the same flag that FreezeEncode reads and writes, so designer-generated
 			// property assignments between BeginInit and EndInit run while it is set.
-			renderer.ka = true;
+			renderer.FreezeEncode = true;
 		}
 		/// <summary>
 		/// Clears the flag directly without invalidating or raising FreezeEncodeChanged, unlike
@@ -175,7 +175,7 @@ namespace Barcodes.DataMatrix
 		/// </summary>
 		public void EndInit()
 		{
-			renderer.ka = false;
+			renderer.FreezeEncode = false;
 		}
 
 		/// <summary>
@@ -193,24 +193,24 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.ji;
+				return renderer.DataToEncode;
 			}
 			set
 			{
 				// Equal values return early, so no event is raised and no repaint is requested.
-				if (renderer.ji != value)
+				if (renderer.DataToEncode != value)
 				{
 					// The format is read before and after the assignment. MatrixFormatChanged
 					// fires only when the two reads differ, after DataToEncodeChanged.
-					PreferredFormats oldMatrixFormat = renderer.jx;
+					PreferredFormats oldMatrixFormat = renderer.MatrixFormat;
 
 					// The change event fires after the new value is stored, so handlers reading
 					// DataToEncode see the new text.
-					renderer.ji = value;
+					renderer.DataToEncode = value;
 					OnDataToEncodeChanged();
 					Invalidate();
 
-					if (oldMatrixFormat != renderer.jx)
+					if (oldMatrixFormat != renderer.MatrixFormat)
 					{
 						OnMatrixFormatChanged();
 					}
@@ -222,20 +222,20 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jh;
+				return renderer.PreferredFormat;
 			}
 			set
 			{
-				if (renderer.jh != value)
+				if (renderer.PreferredFormat != value)
 				{
 					// Same pattern as DataToEncode: the change event fires after the store, and
 					// the format is compared afterwards.
-					PreferredFormats oldMatrixFormat = renderer.jx;
-					renderer.jh = value;
+					PreferredFormats oldMatrixFormat = renderer.MatrixFormat;
+					renderer.PreferredFormat = value;
 					OnPreferredFormatChanged();
 					Invalidate();
 
-					if (oldMatrixFormat != renderer.jx)
+					if (oldMatrixFormat != renderer.MatrixFormat)
 					{
 						OnMatrixFormatChanged();
 					}
@@ -249,18 +249,18 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jj;
+				return renderer.EncodingMode;
 			}
 			set
 			{
-				if (renderer.jj != value)
+				if (renderer.EncodingMode != value)
 				{
-					PreferredFormats oldMatrixFormat = renderer.jx;
-					renderer.jj = value;
+					PreferredFormats oldMatrixFormat = renderer.MatrixFormat;
+					renderer.EncodingMode = value;
 					OnEncodingModeChanged();
 					Invalidate();
 
-					if (oldMatrixFormat != renderer.jx)
+					if (oldMatrixFormat != renderer.MatrixFormat)
 					{
 						OnMatrixFormatChanged();
 					}
@@ -273,15 +273,15 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jk;
+				return renderer.Orientation;
 			}
 			set
 			{
-				if (renderer.jk != value)
+				if (renderer.Orientation != value)
 				{
 					// Orientation does not take part in the format comparison, so it never raises
 					// MatrixFormatChanged.
-					renderer.jk = value;
+					renderer.Orientation = value;
 					OnOrientationChanged();
 					Invalidate();
 				}
@@ -292,13 +292,13 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jl;
+				return renderer.Transparent;
 			}
 			set
 			{
-				if (renderer.jl != value)
+				if (renderer.Transparent != value)
 				{
-					renderer.jl = value;
+					renderer.Transparent = value;
 					OnTransparentChanged();
 					Invalidate();
 				}
@@ -309,13 +309,13 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jm;
+				return renderer.QuietZone;
 			}
 			set
 			{
-				if (renderer.jm != value)
+				if (renderer.QuietZone != value)
 				{
-					renderer.jm = value;
+					renderer.QuietZone = value;
 					OnQuietZoneChanged();
 					Invalidate();
 				}
@@ -326,13 +326,13 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jn;
+				return renderer.AlignH;
 			}
 			set
 			{
-				if (renderer.jn != value)
+				if (renderer.AlignH != value)
 				{
-					renderer.jn = value;
+					renderer.AlignH = value;
 					OnAlignHChanged();
 					Invalidate();
 				}
@@ -343,13 +343,13 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jo;
+				return renderer.AlignV;
 			}
 			set
 			{
-				if (renderer.jo != value)
+				if (renderer.AlignV != value)
 				{
-					renderer.jo = value;
+					renderer.AlignV = value;
 					OnAlignVChanged();
 					Invalidate();
 				}
@@ -360,21 +360,21 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jp;
+				return renderer.StructuredAppend;
 			}
 			set
 			{
-				if (renderer.jp != value)
+				if (renderer.StructuredAppend != value)
 				{
 					// All structured append settings compare the format read before and after the
 					// store, so any of them may raise MatrixFormatChanged.
-					PreferredFormats oldMatrixFormat = renderer.jx;
-					renderer.jp = value;
+					PreferredFormats oldMatrixFormat = renderer.MatrixFormat;
+					renderer.StructuredAppend = value;
 					OnStructuredAppendChanged();
 
 					Invalidate();
 
-					if (oldMatrixFormat != renderer.jx)
+					if (oldMatrixFormat != renderer.MatrixFormat)
 					{
 						OnMatrixFormatChanged();
 					}
@@ -386,18 +386,18 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jq;
+				return renderer.StructuredAppendPos;
 			}
 			set
 			{
-				if (renderer.jq != value)
+				if (renderer.StructuredAppendPos != value)
 				{
-					PreferredFormats oldMatrixFormat = renderer.jx;
-					renderer.jq = value;
+					PreferredFormats oldMatrixFormat = renderer.MatrixFormat;
+					renderer.StructuredAppendPos = value;
 					OnStructuredAppendPosChanged();
 					Invalidate();
 
-					if (oldMatrixFormat != renderer.jx)
+					if (oldMatrixFormat != renderer.MatrixFormat)
 					{
 						OnMatrixFormatChanged();
 					}
@@ -409,18 +409,18 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jr;
+				return renderer.StructuredAppendTotal;
 			}
 			set
 			{
-				if (renderer.jr != value)
+				if (renderer.StructuredAppendTotal != value)
 				{
-					PreferredFormats oldMatrixFormat = renderer.jx;
-					renderer.jr = value;
+					PreferredFormats oldMatrixFormat = renderer.MatrixFormat;
+					renderer.StructuredAppendTotal = value;
 					OnStructuredAppendTotalChanged();
 					Invalidate();
 
-					if (oldMatrixFormat != renderer.jx)
+					if (oldMatrixFormat != renderer.MatrixFormat)
 					{
 						OnMatrixFormatChanged();
 					}
@@ -432,18 +432,18 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.js;
+				return renderer.StructuredAppendID;
 			}
 			set
 			{
-				if (renderer.js != value)
+				if (renderer.StructuredAppendID != value)
 				{
-					PreferredFormats oldMatrixFormat = renderer.jx;
-					renderer.js = value;
+					PreferredFormats oldMatrixFormat = renderer.MatrixFormat;
+					renderer.StructuredAppendID = value;
 					OnStructuredAppendIDChanged();
 					Invalidate();
 
-					if (oldMatrixFormat != renderer.jx)
+					if (oldMatrixFormat != renderer.MatrixFormat)
 					{
 						OnMatrixFormatChanged();
 					}
@@ -455,14 +455,14 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jt;
+				return renderer.QuietZoneSize;
 			}
 			set
 			{
-				if (renderer.jt != value)
+				if (renderer.QuietZoneSize != value)
 				{
 					// The quiet zone size does not take part in the format comparison.
-					renderer.jt = value;
+					renderer.QuietZoneSize = value;
 					OnQuietZoneSizeChanged();
 					Invalidate();
 				}
@@ -473,7 +473,7 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jv;
+				return renderer.IsDataToEncodeOk;
 			}
 		}
 
@@ -481,7 +481,7 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jw;
+				return renderer.IsMatrixSizeOk;
 			}
 		}
 
@@ -489,7 +489,7 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jx;
+				return renderer.MatrixFormat;
 			}
 		}
 
@@ -497,15 +497,15 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jy;
+				return renderer.BackColor;
 			}
 			// Stores the colour in the renderer and in the base Control, so the getter and the
 			// base control's own painting agree.
 			set
 			{
-				if (renderer.jy != value)
+				if (renderer.BackColor != value)
 				{
-					renderer.jy = value;
+					renderer.BackColor = value;
 					base.BackColor = value;
 					Invalidate();
 				}
@@ -516,14 +516,14 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.jz;
+				return renderer.ForeColor;
 			}
 
 			set
 			{
-				if (renderer.jz != value)
+				if (renderer.ForeColor != value)
 				{
-					renderer.jz = value;
+					renderer.ForeColor = value;
 					base.ForeColor = value;
 					Invalidate();
 				}
@@ -534,15 +534,15 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.ka;
+				return renderer.FreezeEncode;
 			}
 			set
 			{
 				// When FreezeEncode is turned on, no repaint is requested. Turning it off
 				// invalidates so that changes made while frozen are drawn.
-				if (renderer.ka != value)
+				if (renderer.FreezeEncode != value)
 				{
-					renderer.ka = value;
+					renderer.FreezeEncode = value;
 					OnFreezeEncodeChanged();
 					if (false == value)
 					{
@@ -556,14 +556,14 @@ namespace Barcodes.DataMatrix
 		{
 			get
 			{
-				return renderer.ju;
+				return renderer.JPEGQuality;
 			}
 			set
 			{
 				// Quality is stored without Invalidate, so the on-screen symbol is not redrawn.
-				if (renderer.ju != value)
+				if (renderer.JPEGQuality != value)
 				{
-					renderer.ju = value;
+					renderer.JPEGQuality = value;
 					OnJPEGQualityChanged();
 				}
 			}

@@ -20,107 +20,107 @@ namespace Barcodes.Engine
 
 		// -----------
 		// Properties
-		public string ji
+		public string DataToEncode
 		{
 			get { return dataToEncode; }
 			set { dataToEncode = value; Reencode(); }
 		}
 
-		public PreferredFormats jh
+		public PreferredFormats PreferredFormat
 		{
 			get { return preferredFormat; }
 			set { preferredFormat = value; Reencode(); }
 		}
 
-		public EncodingModes jj
+		public EncodingModes EncodingMode
 		{
 			get { return encodingMode; }
 			set { encodingMode = value; Reencode(); }
 		}
 
-		public Orientations jk
+		public Orientations Orientation
 		{
 			get { return orientation; }
 			set { orientation = value; Reencode(); }
 		}
 
-		public bool jl
+		public bool Transparent
 		{
 			get { return transparent; }
 			set { transparent = value; }
 		}
 
-		public bool jm
+		public bool QuietZone
 		{
 			get { return quietZone; }
 			set { quietZone = value; }
 		}
 
-		public HorizontalAlignment jn
+		public HorizontalAlignment AlignH
 		{
 			get { return alignH; }
 			set { alignH = value; }
 		}
 
-		public VerticalAlignment jo
+		public VerticalAlignment AlignV
 		{
 			get { return alignV; }
 			set { alignV = value; }
 		}
 
-		public bool jp
+		public bool StructuredAppend
 		{
 			get { return structuredAppend; }
 			set { structuredAppend = value; Reencode(); }
 		}
 
-		public int jq
+		public int StructuredAppendPos
 		{
 			get { return structuredAppendPos; }
 			set { structuredAppendPos = InRange(value, 1, 16); Reencode(); }
 		}
 
-		public int jr
+		public int StructuredAppendTotal
 		{
 			get { return structuredAppendTotal; }
 			set { structuredAppendTotal = InRange(value, 2, 16); Reencode(); }
 		}
 
-		public int js
+		public int StructuredAppendID
 		{
 			get { return structuredAppendId; }
 			set { structuredAppendId = InRange(value, 1, 64516); Reencode(); }
 		}
 
-		public int jt
+		public int QuietZoneSize
 		{
 			get { return quietZoneSize; }
 			set { quietZoneSize = value; }
 		}
 
-		public int ju
+		public int JPEGQuality
 		{
 			get { return jpegQuality; }
 			set { jpegQuality = value; }
 		}
 
-		public bool jv
+		public bool IsDataToEncodeOk
 		{
 			get { return isDataToEncodeOk; }
 		}
 
-		public bool jw
+		public bool IsMatrixSizeOk
 		{
 			get { return isMatrixSizeOk; }
 		}
 
 		// The format of the last encoding
-		public PreferredFormats jx
+		public PreferredFormats MatrixFormat
 		{
 			get { return lastError == ErrorCodes.EC_OK ? symbolInfo.Format : PreferredFormats.fAuto; }
 		}
 
-		public Color jy
+		public Color BackColor
 		{
 			get { return backColor; }
 			set
@@ -130,7 +130,7 @@ namespace Barcodes.Engine
 			}
 		}
 
-		public Color jz
+		public Color ForeColor
 		{
 			get { return foreColor; }
 			set
@@ -140,7 +140,7 @@ namespace Barcodes.Engine
 			}
 		}
 
-		public bool ka
+		public bool FreezeEncode
 		{
 			get { return freezeEncode; }
 			set
