@@ -184,7 +184,7 @@ namespace Barcodes.DataMatrix
 		/// </summary>
 		protected override void OnPaint(PaintEventArgs pe)
 		{
-			renderer.ds(pe.Graphics, ClientRectangle, true);
+			renderer.Draw(pe.Graphics, ClientRectangle, true);
 			base.OnPaint(pe);
 		}
 
@@ -572,28 +572,28 @@ namespace Barcodes.DataMatrix
 		// Functions 
 		public ErrorCodes SaveToImageFile(double cx, double cy, string sFileName, int lRes, Dimensions dm)
 		{
-			return renderer.di(cx, cy, sFileName, lRes, dm);
+			return renderer.SaveToImageFile(cx, cy, sFileName, lRes, dm);
 		}
 
 		public ErrorCodes CopyToClipboard(int cx, int cy)
 		{
-			return renderer.dj(cx, cy);
+			return renderer.CopyToClipboard(cx, cy);
 		}
 
 		public ErrorCodes DrawMatrixToSize(double x, double y, double cx, double cy, Dimensions dm, IntPtr hDC)
 		{
-			return renderer.dk(x, y, cx, cy, dm, hDC);
+			return renderer.DrawMatrixToSize(x, y, cx, cy, dm, hDC);
 		}
 		public ErrorCodes DrawMatrixToSize(double x, double y, double cx, double cy, Dimensions dm, Graphics gr)
 		{
-			return renderer.dk(x, y, cx, cy, dm, gr);
+			return renderer.DrawMatrixToSize(x, y, cx, cy, dm, gr);
 		}
 
 		// Returns matrix's physical size when setting resolution to lRes
 		public ErrorCodes GetMatrixSize(double lModule, int xRes, int yRes, Dimensions dmIn, Dimensions dmOut, 
 			out double width, out double height)
 		{
-			return renderer.dn(lModule, xRes, yRes, dmIn, dmOut, out width, out height);
+			return renderer.GetMatrixSize(lModule, xRes, yRes, dmIn, dmOut, out width, out height);
 		}
 
 		public string About()

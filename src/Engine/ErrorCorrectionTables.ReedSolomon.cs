@@ -5,7 +5,7 @@ namespace Barcodes.Engine
 		int parityCount; // check codewords per block
 
 		// Builds the GF(256) exponent and log tables over the prime polynomial 301.
-		void hg(ushort npar)
+		void BuildTables(ushort npar)
 		{
 			parityCount = npar;
 			int x = 1;
@@ -22,7 +22,7 @@ namespace Barcodes.Engine
 		}
 
 		// Builds the generator polynomial with the roots a^1 .. a^npar; generator[j] is the factor of x^j.
-		void hh()
+		void BuildGenerator()
 		{
 			generator[0] = 1;
 			for (int i = 1; i <= parityCount; i++)

@@ -36,8 +36,8 @@ namespace Barcodes.Engine
 		int[] generator = new int[140];
 		public ErrorCorrectionTables(ushort npar)
 		{
-			hg(npar);
-			hh();
+			BuildTables(npar);
+			BuildGenerator();
 		}
 	}
 

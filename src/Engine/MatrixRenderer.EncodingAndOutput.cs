@@ -164,7 +164,7 @@ namespace Barcodes.Engine
 		{
 			if (!freezeEncode)
 			{
-				dx();
+				EncodeSettings();
 			}
 		}
 
@@ -172,7 +172,7 @@ namespace Barcodes.Engine
 		// Encoding
 
 		// Encodes the current settings into the codewords, the placement and the drawMatrix.
-		void dx()
+		void EncodeSettings()
 		{
 			isDataToEncodeOk = false;
 			isMatrixSizeOk = false;
@@ -496,7 +496,7 @@ namespace Barcodes.Engine
 
 		// Draws the symbol into area: with wholePixels the largest whole-pixel modules that fit,
 		// placed by AlignH and AlignV; else the symbol fills the area.
-		internal void ds(Graphics g, Rectangle area, bool wholePixels)
+		internal void Draw(Graphics g, Rectangle area, bool wholePixels)
 		{
 			if (lastError != ErrorCodes.EC_OK)
 			{
@@ -569,21 +569,21 @@ namespace Barcodes.Engine
 			return width < modules.Width || height < modules.Height ? ErrorCodes.EC_INVALIDSIZE : ErrorCodes.EC_OK;
 		}
 
-		internal ErrorCodes dk(double x, double y, double cx, double cy, Dimensions dm, IntPtr hDC)
+		internal ErrorCodes DrawMatrixToSize(double x, double y, double cx, double cy, Dimensions dm, IntPtr hDC)
 		{
 			using (Graphics g = Graphics.FromHdc(hDC))
 			{
-				return dk(x, y, cx, cy, dm, g);
+				return DrawMatrixToSize(x, y, cx, cy, dm, g);
 			}
 		}
 
-		internal ErrorCodes dk(double x, double y, double cx, double cy, Dimensions dm, Graphics gr)
+		internal ErrorCodes DrawMatrixToSize(double x, double y, double cx, double cy, Dimensions dm, Graphics gr)
 		{
 			Rectangle area = new Rectangle(Dots(x, dm, gr.DpiX), Dots(y, dm, gr.DpiY), Dots(cx, dm, gr.DpiX), Dots(cy, dm, gr.DpiY));
 			ErrorCodes result = CheckOutput(cx, cy, area.Width, area.Height);
 			if (result == ErrorCodes.EC_OK)
 			{
-				ds(gr, area, false);
+				Draw(gr, area, false);
 			}
 			return result;
 		}
@@ -595,12 +595,12 @@ namespace Barcodes.Engine
 			using (Graphics g = Graphics.FromImage(image))
 			{
 				g.Clear(transparent && keepTransparent ? Color.Transparent : backColor);
-				ds(g, new Rectangle(0, 0, width, height), false);
+				Draw(g, new Rectangle(0, 0, width, height), false);
 			}
 			return image;
 		}
 
-		internal ErrorCodes di(double cx, double cy, string fileName, int res, Dimensions dm)
+		internal ErrorCodes SaveToImageFile(double cx, double cy, string fileName, int res, Dimensions dm)
 		{
 			if (lastError != ErrorCodes.EC_OK)
 			{
@@ -699,7 +699,7 @@ namespace Barcodes.Engine
 			File.WriteAllBytes(fileName, file);
 		}
 
-		internal ErrorCodes dj(int cx, int cy)
+		internal ErrorCodes CopyToClipboard(int cx, int cy)
 		{
 			ErrorCodes result = CheckOutput(cx, cy, cx, cy);
 			if (result == ErrorCodes.EC_OK)
@@ -713,7 +713,7 @@ namespace Barcodes.Engine
 
 		// The symbol's size for a module of lModule (in dmIn, whole dots at least one) at xRes
 		// across and yRes down, in dmOut
-		internal ErrorCodes dn(double lModule, int xRes, int yRes, Dimensions dmIn, Dimensions dmOut, out double width, out double height)
+		internal ErrorCodes GetMatrixSize(double lModule, int xRes, int yRes, Dimensions dmIn, Dimensions dmOut, out double width, out double height)
 		{
 			width = height = 0;
 			if (lastError != ErrorCodes.EC_OK)

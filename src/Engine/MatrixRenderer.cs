@@ -127,7 +127,7 @@ namespace Barcodes.Engine
 			// Brushes are built from the default colours at construction time.
 			foreBrush = new SolidBrush(foreColor);
 			backBrush = new SolidBrush(backColor);
-			dx();
+			EncodeSettings();
 		}
 	}
 

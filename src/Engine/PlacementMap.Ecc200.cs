@@ -21,7 +21,7 @@ namespace Barcodes.Engine
 
 		// Places the codewords by the ECC 200 placement: diagonal sweeps of the usual shape, with
 		// the corner cases where a sweep meets the edges.
-		void ib()
+		void PlaceCodewords()
 		{
 			int codeword = 1, row = 4, col = 0;
 			do

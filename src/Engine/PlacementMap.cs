@@ -12,10 +12,10 @@ namespace Barcodes.Engine
 		{
 			Rows = r;
 			Columns = c;
-			// Rows, Columns and Cells are assigned before ib() runs, so that call sees an array of
+			// Rows, Columns and Cells are assigned before PlaceCodewords() runs, so that call sees an array of
 			// r * c entries. For 10x24 that is 240 entries.
 			Cells = new int[r * c];
-			ib();
+			PlaceCodewords();
 		}
 
 		internal class PlacementRow
