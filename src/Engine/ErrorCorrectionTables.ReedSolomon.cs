@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Barcodes.Engine
 {
 	internal partial class ErrorCorrectionTables
@@ -41,7 +43,7 @@ namespace Barcodes.Engine
 		}
 
 		// The check codewords of one block: the remainder of data(x) * x^npar divided by the generator.
-		public byte[] CheckCodewords(System.Collections.Generic.List<byte> block)
+		public byte[] CheckCodewords(List<byte> block)
 		{
 			byte[] check = new byte[parityCount];
 			foreach (byte value in block)

@@ -639,7 +639,7 @@ namespace Barcodes.Engine
 				if (format.Equals(ImageFormat.Jpeg))
 				{
 					EncoderParameters parameters = new EncoderParameters(1);
-					parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)jpegQuality);
+					parameters.Param[0] = new EncoderParameter(Encoder.Quality, jpegQuality);
 					image.Save(fileName, Array.Find(ImageCodecInfo.GetImageEncoders(), codec => codec.FormatID == ImageFormat.Jpeg.Guid), parameters);
 				}
 				else
